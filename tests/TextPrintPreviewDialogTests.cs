@@ -1,0 +1,188 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Man.Windows.Forms;
+using Xunit;
+
+public class TextPrintPreviewDialogTests
+{
+    /// <summary>
+    /// A plain text of numbered lines, about 60 to an A4 page in the default font.
+    /// </summary>
+    private static String Lines(Int32 count)
+    {
+        return String.Join("\n", Enumerable.Range(1, count).Select(i => "Line " + i));
+    }
+
+    private static Boolean Previewed(Form form)
+    {
+        return Ui.PageCount(form).Length != 0;
+    }
+
+    [Fact]
+    public void TextButtonsPageAndZoomThePreview()
+    {
+        TextPrintPreviewDialog dialog = new TextPrintPreviewDialog
+        {
+            Text = Lines(170),
+            ToolButtonStyle = TextPrintPreviewDialogToolButtonStyle.Text
+        };
+        Ui.Drive(dialog.ShowDialog, form =>
+        {
+            if (!Previewed(form))
+            {
+                return false;
+            }
+            PrintPreviewControl preview = Ui.Find<PrintPreviewControl>(form);
+            ComboBox zoom = Ui.Find<ComboBox>(form);
+            TextBox page = Ui.Find<TextBox>(form, t => t.Visible);
+            Assert.False(Ui.Find<ToolStrip>(form).Visible);
+            Assert.Equal("/ 3", Ui.PageCount(form));
+
+            Assert.Equal(0.8, preview.Zoom, 3);
+            Ui.Click(form, "拡大");
+            Assert.Equal(1.0, preview.Zoom, 3);
+            Ui.Click(form, "縮小");
+            Ui.Click(form, "縮小");
+            Assert.Equal(0.8, preview.Zoom, 3);
+            Ui.Type(zoom, "90");
+            Assert.Equal(0.9, preview.Zoom, 3);
+            Ui.Type(zoom, "301");
+            Assert.Equal("90", zoom.Text);
+            Ui.Type(zoom, "abc");
+            Assert.Equal("90", zoom.Text);
+            Ui.Click(form, "拡大");
+            Assert.Equal(1.0, preview.Zoom, 3);
+            zoom.SelectedIndex = zoom.Items.Count - 1;
+            Ui.Click(form, "拡大");
+            Assert.Equal(3.0, preview.Zoom, 3);
+
+            Ui.Click(form, "前のページ");
+            Assert.Equal(0, preview.StartPage);
+            Ui.Click(form, "次のページ");
+            Assert.Equal(1, preview.StartPage);
+            Assert.Equal("2", page.Text);
+            Ui.Type(page, "3");
+            Assert.Equal(2, preview.StartPage);
+            Ui.Click(form, "次のページ");
+            Assert.Equal(2, preview.StartPage);
+            Ui.Type(page, "4");
+            Assert.Equal("3", page.Text);
+            Ui.Type(page, "0");
+            Assert.Equal("3", page.Text);
+            Assert.Equal(2, preview.StartPage);
+
+            return Ui.Click(form, "閉じる");
+        });
+    }
+
+    [Fact]
+    public void IconToolStripPagesAndZoomsThroughTheSameHandlers()
+    {
+        TextPrintPreviewDialog dialog = new TextPrintPreviewDialog { Text = Lines(100) };
+        Ui.Drive(dialog.ShowDialog, form =>
+        {
+            if (!Previewed(form))
+            {
+                return false;
+            }
+            PrintPreviewControl preview = Ui.Find<PrintPreviewControl>(form);
+            Assert.True(Ui.Find<ToolStrip>(form).Visible);
+            Assert.False(Ui.Button(form, "印刷").Parent.Visible);
+            Assert.Equal("/ 2", Ui.PageCount(form));
+            Assert.All(Ui.Find<ToolStrip>(form).Items.OfType<ToolStripButton>(),
+                b => Assert.Equal(16, b.Image.Width));
+
+            Ui.Click(form, "拡大");
+            Assert.Equal(1.0, preview.Zoom, 3);
+            Assert.Equal("100", Ui.Item<ToolStripComboBox>(form).Text);
+            Ui.Item<ToolStripComboBox>(form).SelectedIndex = 3;
+            Assert.Equal(1.5, preview.Zoom, 3);
+            Ui.Click(form, "次のページ");
+            Assert.Equal(1, preview.StartPage);
+            ToolStripTextBox page = Ui.Item<ToolStripTextBox>(form);
+            Ui.Type(page.TextBox, "5");
+            Assert.Equal("2", page.Text);
+            Ui.Type(page.TextBox, "1");
+            Assert.Equal(0, preview.StartPage);
+
+            return Ui.Click(form, "閉じる");
+        });
+    }
+
+    [Fact]
+    public void PrintWritesEveryPageWithTabsExpanded()
+    {
+        TextPrintPreviewDialog dialog = new TextPrintPreviewDialog
+        {
+            Text = "A\tB\nA        B\n" + Lines(100),
+            TabLength = 8
+        };
+        String pdf = Ui.PrintedPdf(() => Ui.Drive(dialog.Print, d => Ui.Answer(d, true)));
+
+        String[] pages = Ui.Pages(pdf);
+        Assert.Equal(2, pages.Length);
+        Assert.Contains("Line 1\n", pages[0]);
+        Assert.Contains("Line 100", pages[1]);
+        Assert.DoesNotContain("1 / 2", pages[0]);
+        Single[] b = Ui.Words(pdf).Where(w => w.Item2 == "B").Select(w => w.Item3.Left).ToArray();
+        Assert.Equal(b[0], b[1], 1);
+    }
+
+    [Fact]
+    public void PrintDialogCancelPrintsNothing()
+    {
+        String jobs = Ui.Run("lpstat", "-W all -o");
+        Ui.Drive(new TextPrintPreviewDialog { Text = "x" }.Print, d => Ui.Answer(d, false));
+        Assert.Equal(jobs, Ui.Run("lpstat", "-W all -o"));
+    }
+
+    [Fact]
+    public void PrintButtonPrintsThePreviewedPlainTextOfAnRtf()
+    {
+        TextPrintPreviewDialog dialog = new TextPrintPreviewDialog
+        {
+            Rtf = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0 Hello from RTF\par Second paragraph\par}"
+        };
+        String pdf = Ui.PrintedPdf(() => Ui.Drive(dialog.ShowDialog,
+            form => Previewed(form) && Ui.ClickLater(form, "印刷"),
+            print => Ui.Answer(print, true),
+            form => Ui.Click(form, "閉じる")));
+
+        String page = Assert.Single(Ui.Pages(pdf));
+        Assert.Contains("Hello from RTF", page);
+        Assert.Contains("Second paragraph", page);
+    }
+
+    [Fact]
+    public void PageSetupOkRebuildsThePreviewAndPageCount()
+    {
+        TextPrintPreviewDialog dialog = new TextPrintPreviewDialog
+        {
+            Text = Lines(100),
+            ToolButtonStyle = TextPrintPreviewDialogToolButtonStyle.Text
+        };
+        Ui.Drive(dialog.ShowDialog,
+            form => Previewed(form) && Ui.PageCount(form) == "/ 2" && Ui.ClickLater(form, "ページ設定"),
+            setup =>
+            {
+                RadioButton landscape = Ui.Find<RadioButton>(setup, r => r.Text.Replace("&", "") == "Landscape");
+                if (landscape == null)
+                {
+                    return false;
+                }
+                landscape.Checked = true;
+                return Ui.Answer(setup, true);
+            },
+            form => Ui.PageCount(form) == "/ 3" && Ui.Click(form, "閉じる"));
+    }
+
+    [Fact]
+    public void TabLengthOutOfRangeThrowsAndKeepsTheValue()
+    {
+        TextPrintPreviewDialog dialog = new TextPrintPreviewDialog { TabLength = 8 };
+        Assert.Throws<ArgumentException>(() => dialog.TabLength = 1);
+        Assert.Throws<ArgumentException>(() => dialog.TabLength = 17);
+        Assert.Equal(8, dialog.TabLength);
+    }
+}
