@@ -264,6 +264,10 @@ internal sealed partial class PrintPreviewForm
         this.at = 0;
         this.ax = 0;
         this.ar = 0;
+        if (this.bc == TextPrintPreviewDialogTextStyle.Rtf)
+        {
+            this.au.Rtf = this.bg;
+        }
     }
 
     private void PrintDocumentPage(object sender, PrintPageEventArgs e)
@@ -302,6 +306,13 @@ internal sealed partial class PrintPreviewForm
     /// <param name="draw">描画する場合 true、測るだけの場合 false。</param>
     private void PrintBody(PrintPageEventArgs e, Boolean draw)
     {
+        if (this.bc == TextPrintPreviewDialogTextStyle.Rtf)
+        {
+            Int32 next = this.au.FormatRange(!draw, e, this.at, this.au.TextLength);
+            e.HasMorePages = this.at < next && next < this.au.TextLength;
+            this.at = next;
+            return;
+        }
         String text = this.bd.Replace("\t", new String(' ', this.bh)).Substring(this.aw);
         Int32 chars;
         Int32 lines;

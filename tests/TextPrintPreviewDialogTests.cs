@@ -178,6 +178,44 @@ public class TextPrintPreviewDialogTests
     }
 
     [Fact]
+    public void WheelScrollsWithoutCtrlAndZoomsOnceWithCtrl()
+    {
+        Ui.Drive(new TextPrintPreviewDialog { Text = Lines(10) }.ShowDialog, form =>
+        {
+            if (!Previewed(form))
+            {
+                return false;
+            }
+            PrintPreviewControl preview = Ui.Find<PrintPreviewControl>(form);
+            Ui.Raise(form, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, -120));
+            Assert.Equal(0.8, preview.Zoom, 3);
+            Ui.Raise(form, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.ControlKey));
+            Ui.Raise(Ui.Button(form, "印刷"), "OnMouseWheel", new HandledMouseEventArgs(MouseButtons.None, 0, 0, 0, 120));
+            Assert.Equal(1.0, preview.Zoom, 3);
+            Ui.Raise(form, "OnKeyUp", new KeyEventArgs(Keys.ControlKey));
+            Ui.Raise(form, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 120));
+            Assert.Equal(1.0, preview.Zoom, 3);
+            return Ui.Click(form, "閉じる");
+        });
+    }
+
+    [Fact]
+    public void RtfIsPreviewedAndPrintedThroughTheRichTextBox()
+    {
+        TextPrintPreviewDialog dialog = new TextPrintPreviewDialog
+        {
+            TextStyle = TextPrintPreviewDialogTextStyle.Rtf,
+            Rtf = @"{\rtf1\ansi First paragraph\par Second paragraph\par Third paragraph\par}"
+        };
+        String pdf = Ui.PrintedPdf(() => Ui.Drive(dialog.ShowDialog,
+            form => Previewed(form) && Ui.ClickLater(form, "印刷"),
+            print => Ui.Answer(print, true),
+            form => Ui.PageCount(form) == "/ 1" && Ui.Click(form, "閉じる")));
+
+        Assert.Single(Ui.Pages(pdf));
+    }
+
+    [Fact]
     public void TabLengthOutOfRangeThrowsAndKeepsTheValue()
     {
         TextPrintPreviewDialog dialog = new TextPrintPreviewDialog { TabLength = 8 };
