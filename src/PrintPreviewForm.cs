@@ -292,6 +292,7 @@ internal sealed partial class PrintPreviewForm
         }
         this.ax++;
         PrintBody(e, true);
+        PrintHeaderAndFooter(e);
     }
 
     private void EndPrintDocument(object sender, PrintEventArgs e)
@@ -326,6 +327,31 @@ internal sealed partial class PrintPreviewForm
         }
         this.aw += chars;
         e.HasMorePages = 0 < chars && chars < text.Length;
+    }
+
+    /// <summary>
+    /// ページの端から測った位置に、ヘッダー、フッター、ページ番号を描画します。
+    /// </summary>
+    private void PrintHeaderAndFooter(PrintPageEventArgs e)
+    {
+        Graphics g = e.Graphics;
+        Rectangle page = e.PageBounds;
+        g.DrawString(this.bl, this.be, Brushes.Black, page.Left + this.bn, page.Top + this.bm);
+        g.DrawString(this.bo, this.be, Brushes.Black,
+            page.Left + this.bq, page.Bottom - this.bp - g.MeasureString(this.bo, this.be).Height);
+        if (this.bi == TextPrintPreviewDialogPageNumberPrintStyle.None)
+        {
+            return;
+        }
+        String number = this.bj.Replace("&p", this.ax.ToString()).Replace("&P", this.ar.ToString());
+        SizeF size = g.MeasureString(number, this.be);
+        // スタイルの値は 1 から 3 が上、4 から 6 が下で、それぞれ左、中央、右の順です。
+        Int32 column = ((Int32)this.bi - 1) % 3;
+        Single x = column == 0 ? page.Left + this.bk
+            : column == 1 ? page.Left + (page.Width - size.Width) / 2
+            : page.Right - this.bk - size.Width;
+        Single y = (Int32)this.bi <= 3 ? page.Top + this.bk : page.Bottom - this.bk - size.Height;
+        g.DrawString(number, this.be, Brushes.Black, x, y);
     }
 
     #endregion

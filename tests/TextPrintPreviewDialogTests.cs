@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Man.Windows.Forms;
@@ -12,6 +13,17 @@ public class TextPrintPreviewDialogTests
     private static String Lines(Int32 count)
     {
         return String.Join("\n", Enumerable.Range(1, count).Select(i => "Line " + i));
+    }
+
+    /// <summary>
+    /// The A4 page of the PDF printer and the default 30/100 inch of the header, footer and page
+    /// number from its edges, in points.
+    /// </summary>
+    private const Single A4Width = 595.4f, A4Height = 841.7f, Edge = 21.6f;
+
+    private static void Near(Single expected, Single actual)
+    {
+        Assert.InRange(actual, expected - 3, expected + 3);
     }
 
     private static Boolean Previewed(Form form)
@@ -213,6 +225,57 @@ public class TextPrintPreviewDialogTests
             form => Ui.PageCount(form) == "/ 1" && Ui.Click(form, "閉じる")));
 
         Assert.Single(Ui.Pages(pdf));
+    }
+
+    [Fact]
+    public void HeaderFooterAndTopRightPageNumberOnEveryPage()
+    {
+        TextPrintPreviewDialog dialog = new TextPrintPreviewDialog
+        {
+            Text = Lines(100),
+            HeaderText = "HEAD",
+            FooterText = "FOOT",
+            PageNumberPrintStyle = TextPrintPreviewDialogPageNumberPrintStyle.TopRight
+        };
+        String pdf = Ui.PrintedPdf(() => Ui.Drive(dialog.Print, d => Ui.Answer(d, true)));
+
+        Assert.Equal(2, Ui.Pages(pdf).Length);
+        foreach (Int32 page in new[] { 1, 2 })
+        {
+            var words = Ui.Words(pdf).Where(w => w.Item1 == page).ToList();
+            var number = words.Where(w => w.Item3.Top < 2 * Edge && A4Width / 2 < w.Item3.Left).ToList();
+            Assert.Equal(page + " / 2", String.Join(" ", number.Select(w => w.Item2)));
+            Near(A4Width - Edge, number.Last().Item3.Right);
+            Near(Edge, number.Last().Item3.Top);
+            RectangleF head = words.Single(w => w.Item2 == "HEAD").Item3;
+            Near(Edge, head.Left);
+            Near(Edge, head.Top);
+            RectangleF foot = words.Single(w => w.Item2 == "FOOT").Item3;
+            Near(Edge, foot.Left);
+            Near(A4Height - Edge, foot.Bottom);
+        }
+    }
+
+    [Fact]
+    public void PageNumberFormatReplacesPageAndPageCountAtBottomLeft()
+    {
+        TextPrintPreviewDialog dialog = new TextPrintPreviewDialog
+        {
+            Text = Lines(100),
+            PageNumberPrintStyle = TextPrintPreviewDialogPageNumberPrintStyle.BottomLeft,
+            PageNumberFormat = "Page &p of &P"
+        };
+        String pdf = Ui.PrintedPdf(() => Ui.Drive(dialog.Print, d => Ui.Answer(d, true)));
+
+        String[] pages = Ui.Pages(pdf);
+        Assert.Contains("Page 1 of 2", pages[0]);
+        Assert.Contains("Page 2 of 2", pages[1]);
+        foreach (Int32 page in new[] { 1, 2 })
+        {
+            RectangleF number = Ui.Words(pdf).Single(w => w.Item1 == page && w.Item2 == "Page").Item3;
+            Near(Edge, number.Left);
+            Near(A4Height - Edge, number.Bottom);
+        }
     }
 
     [Fact]
