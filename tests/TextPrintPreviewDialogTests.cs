@@ -167,6 +167,15 @@ public class TextPrintPreviewDialogTests
     }
 
     [Fact]
+    public void PrintPrintsThePlainTextOfAnRtfAsThePreviewDoes()
+    {
+        TextPrintPreviewDialog dialog = new TextPrintPreviewDialog { Rtf = @"{\rtf1\ansi Hello from RTF\par}" };
+        String pdf = Ui.PrintedPdf(() => Ui.Drive(dialog.Print, d => Ui.Answer(d, true)));
+
+        Assert.Contains("Hello from RTF", Assert.Single(Ui.Pages(pdf)));
+    }
+
+    [Fact]
     public void PageSetupOkRebuildsThePreviewAndPageCount()
     {
         TextPrintPreviewDialog dialog = new TextPrintPreviewDialog

@@ -536,9 +536,10 @@ namespace Man.Windows.Forms
 
                 form.dl(this.m_Font);
                 form.dn(this.m_TabLength);
-                // Unlike ShowDialog, this path does not fall back to RTF when the plain text is
-                // empty, so such text prints empty.
-                form.dm(this.m_Text);
+                // As in ShowDialog, RTF is converted to plain text when there is no plain text.
+                form.dm(this.m_Text.Length == 0 && 0 < this.m_Rtf.Length
+                    ? new RichTextBox() { Rtf = this.m_Rtf }.Text
+                    : this.m_Text);
             }
 
 
