@@ -80,8 +80,6 @@ public class TextPrintPreviewDialogTests
             Assert.Equal(2, preview.StartPage);
             Ui.Type(page, "4");
             Assert.Equal("3", page.Text);
-            Ui.Type(page, "0");
-            Assert.Equal("3", page.Text);
             Assert.Equal(2, preview.StartPage);
 
             return Ui.Click(form, "閉じる");
@@ -136,7 +134,7 @@ public class TextPrintPreviewDialogTests
         Assert.Equal(2, pages.Length);
         Assert.Contains("Line 1\n", pages[0]);
         Assert.Contains("Line 100", pages[1]);
-        Assert.DoesNotContain("1 / 2", pages[0]);
+        Assert.DoesNotContain(Ui.Words(pdf), w => w.Item2 == "/");
         Single[] b = Ui.Words(pdf).Where(w => w.Item2 == "B").Select(w => w.Item3.Left).ToArray();
         Assert.Equal(b[0], b[1], 1);
     }

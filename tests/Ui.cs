@@ -165,7 +165,7 @@ internal static class Ui
         {
             Thread.Sleep(300);
             String pdf = Directory.Exists(PdfFolder) ? Directory.GetFiles(PdfFolder, "*.pdf").FirstOrDefault() : null;
-            if (pdf != null && Run("pdftotext", "\"" + pdf + "\" -").Length != 0)
+            if (pdf != null && Run("pdftotext", "-q \"" + pdf + "\" -").Length != 0)
             {
                 return pdf;
             }
@@ -178,7 +178,7 @@ internal static class Ui
     /// </summary>
     internal static String[] Pages(String pdf)
     {
-        String[] pages = Run("pdftotext", "-layout \"" + pdf + "\" -").Split('\f');
+        String[] pages = Run("pdftotext", "-q -layout \"" + pdf + "\" -").Split('\f');
         return pages.Take(pages.Length - 1).ToArray();
     }
 
@@ -189,7 +189,7 @@ internal static class Ui
     {
         List<Tuple<Int32, String, RectangleF>> words = new List<Tuple<Int32, String, RectangleF>>();
         Int32 page = 0;
-        foreach (Match m in Regex.Matches(Run("pdftotext", "-bbox \"" + pdf + "\" -"),
+        foreach (Match m in Regex.Matches(Run("pdftotext", "-q -bbox \"" + pdf + "\" -"),
             "<page |<word xMin=\"([\\d.]+)\" yMin=\"([\\d.]+)\" xMax=\"([\\d.]+)\" yMax=\"([\\d.]+)\">([^<]*)<"))
         {
             if (m.Value == "<page ")
@@ -208,8 +208,7 @@ internal static class Ui
         ProcessStartInfo start = new ProcessStartInfo(program, arguments)
         {
             UseShellExecute = false,
-            RedirectStandardOutput = true,
-            RedirectStandardError = true
+            RedirectStandardOutput = true
         };
         using (Process process = Process.Start(start))
         {
