@@ -134,8 +134,9 @@ public class TextPrintPreviewDialogTests
         Assert.Equal(2, pages.Length);
         Assert.Contains("Line 1\n", pages[0]);
         Assert.Contains("Line 100", pages[1]);
-        Assert.DoesNotContain(Ui.Words(pdf), w => w.Item2 == "/");
-        Single[] b = Ui.Words(pdf).Where(w => w.Item2 == "B").Select(w => w.Item3.Left).ToArray();
+        var words = Ui.Words(pdf);
+        Assert.DoesNotContain(words, w => w.Item2 == "/");
+        Single[] b = words.Where(w => w.Item2 == "B").Select(w => w.Item3.Left).ToArray();
         Assert.Equal(b[0], b[1], 1);
     }
 
@@ -247,9 +248,10 @@ public class TextPrintPreviewDialogTests
         String pdf = Ui.PrintedPdf(() => Ui.Drive(dialog.Print, d => Ui.Answer(d, true)));
 
         Assert.Equal(2, Ui.Pages(pdf).Length);
+        var allWords = Ui.Words(pdf);
         foreach (Int32 page in new[] { 1, 2 })
         {
-            var words = Ui.Words(pdf).Where(w => w.Item1 == page).ToList();
+            var words = allWords.Where(w => w.Item1 == page).ToList();
             var number = words.Where(w => w.Item3.Top < 2 * Edge && A4Width / 2 < w.Item3.Left).ToList();
             Assert.Equal(page + " / 2", String.Join(" ", number.Select(w => w.Item2)));
             Near(A4Width - Edge, number.Last().Item3.Right);
@@ -277,9 +279,10 @@ public class TextPrintPreviewDialogTests
         String[] pages = Ui.Pages(pdf);
         Assert.Contains("Page 1 of 2", pages[0]);
         Assert.Contains("Page 2 of 2", pages[1]);
+        var words = Ui.Words(pdf);
         foreach (Int32 page in new[] { 1, 2 })
         {
-            RectangleF number = Ui.Words(pdf).Single(w => w.Item1 == page && w.Item2 == "Page").Item3;
+            RectangleF number = words.Single(w => w.Item1 == page && w.Item2 == "Page").Item3;
             Near(Edge, number.Left);
             Near(A4Height - Edge, number.Bottom);
         }
