@@ -20,7 +20,7 @@ internal sealed partial class ZoomComboBox : ComboBox
         this.ImeMode = System.Windows.Forms.ImeMode.Disable;//IMEを無効にします。
         // Five characters is enough for any listed zoom percentage, such as "300".
         this.MaxLength = 5;
-        this.Text = "80\t100\t125\t150\t175\t200\t300";
+        this.SelectedIndex = DefaultIndex;
     }
 
     /// <summary>

@@ -383,7 +383,7 @@ internal sealed partial class PrintPreviewForm
     {
         this.cs.Visible = this.br == TextPrintPreviewDialogToolButtonStyle.Icon;
         this.ca.Visible = !this.cs.Visible;
-        this.co.SelectedIndex = ZoomComboBox.DefaultIndex;
+        dq(this.co, e);
     }
 
     private void dn(object sender, EventArgs e)

@@ -52,6 +52,7 @@ public class TextPrintPreviewDialogTests
             Assert.Equal("/ 3", Ui.PageCount(form));
 
             Assert.Equal(0.8, preview.Zoom, 3);
+            Assert.Equal("80", zoom.Text);
             Ui.Click(form, "拡大");
             Assert.Equal(1.0, preview.Zoom, 3);
             Ui.Click(form, "縮小");
