@@ -37,6 +37,7 @@ internal sealed partial class PrintPreviewForm
         this.cn = new ToolTip(this.bz);
         this.dk = new ImageList(this.bz);
         this.ay = new PrintDocument();
+        this.bz.Add(this.ay);
         this.bs = new PrintEventHandler(this.BeginPrintDocument);
         this.bt = new PrintPageEventHandler(this.PrintDocumentPage);
         this.bu = new PrintEventHandler(this.EndPrintDocument);

@@ -467,9 +467,10 @@ namespace Man.Windows.Forms
                 if (this.m_Text.Length == 0
                     && 0 < this.m_Rtf.Length)
                 {
-                    // This control is only used to extract the text and is not disposed here.
+                    // This control is only used to extract the text and is disposed right after.
                     RichTextBox rtb = new RichTextBox() { Rtf = this.m_Rtf };
                     String s = rtb.Text;
+                    rtb.Dispose();
                     form.dm(s);
                 }
                 else
@@ -509,6 +510,7 @@ namespace Man.Windows.Forms
             {
                 form.ShowDialog();
             }
+            form.Dispose();
         }
 
         /// <summary>
@@ -537,9 +539,16 @@ namespace Man.Windows.Forms
                 form.dl(this.m_Font);
                 form.dn(this.m_TabLength);
                 // As in ShowDialog, RTF is converted to plain text when there is no plain text.
-                form.dm(this.m_Text.Length == 0 && 0 < this.m_Rtf.Length
-                    ? new RichTextBox() { Rtf = this.m_Rtf }.Text
-                    : this.m_Text);
+                if (this.m_Text.Length == 0 && 0 < this.m_Rtf.Length)
+                {
+                    RichTextBox rtb = new RichTextBox() { Rtf = this.m_Rtf };
+                    form.dm(rtb.Text);
+                    rtb.Dispose();
+                }
+                else
+                {
+                    form.dm(this.m_Text);
+                }
             }
 
 
@@ -561,6 +570,7 @@ namespace Man.Windows.Forms
 
             // 印刷プレビュー＆印刷ダイアログを表示します
             form.he();
+            form.Dispose();
         }
 
         #endregion
