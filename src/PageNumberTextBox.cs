@@ -1,49 +1,44 @@
 using System;
+using System.Windows.Forms;
 
-internal sealed partial class PageNumberTextBox
+internal sealed partial class PageNumberTextBox : TextBox
 {
-    /// <summary>
-    /// デザイナ サポートに必要なメソッドです。
-    /// </summary>
-    private void gl()
-    {
-        this.ad = new System.ComponentModel.Container();
-    }
+    private Int32 ab;
+    private Int32 ac;
 
-    /// <summary>
-    /// 現在のページ番号を表示します。
-    /// </summary>
-    private void gk()
-    {
-        this.Text = this.ab.ToString();
-    }
+    ///<summary>
+    /// 必要なデザイナ変数。
+    ///</summary>
+    private System.ComponentModel.IContainer ad;
 
-    /// <summary>
-    /// 現在のページ番号と総ページ数を設定し、現在のページ番号を表示します。
-    /// </summary>
-    /// <param name="page">現在のページ番号。</param>
-    /// <param name="pageCount">総ページ数。</param>
-    internal void SetPage(Int32 page, Int32 pageCount)
+    public PageNumberTextBox()
     {
-        this.ab = page;
-        this.ac = pageCount;
+        gl();
+        this.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;//テキストボックス内のテキストを中央に配置します。
+        this.ImeMode = System.Windows.Forms.ImeMode.Disable;//IMEを無効にします。
+
+        // The page box starts at page 1; the other counter starts at zero until pages are known.
+        this.ab = 1;
+        this.ac = 0;
+
         gk();
     }
 
-    /// <summary>
-    /// 入力された文字列が 1 から総ページ数までのページ番号ならそれを現在のページ番号とし、
-    /// それ以外なら元のページ番号を表示し直します。
-    /// </summary>
-    /// <param name="text">入力された文字列。</param>
-    /// <returns>現在のページ番号。</returns>
-    internal Int32 AcceptPage(String text)
+    protected override void OnPaint(PaintEventArgs e)
     {
-        Int32 page;
-        if (Int32.TryParse(text, out page) && 1 <= page && page <= this.ac)
+        base.OnPaint(e);
+    }
+
+    /// <summary>
+    /// 使用されているリソースに後処理を実行します。
+    /// </summary>
+    /// <param name="disposing">マネージ リソースが破棄される場合 true、破棄されない場合は false です。</param>
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing && (ad != null))
         {
-            this.ab = page;
+            ad.Dispose();
         }
-        gk();
-        return this.ab;
+        base.Dispose(disposing);
     }
 }
