@@ -106,26 +106,26 @@ namespace Man.Windows.Forms
 
         # region メンバ フィールド
 
-        private System.String m_Text = DEFALT_TEXT;   // A0968
-        private Size m_Size = new Size(800, 600);       // A0968
-        private System.Drawing.Font m_Font;         // A0968
-        private System.String m_Rtf;                    // A0968
-        private TextPrintPreviewDialogTextStyle m_TextStyle;        // A0968
-        private Int32 m_TabLength;                      // A0968
-        private TextPrintPreviewDialogPageNumberPrintStyle m_PageNumberPrintStyle;  // A0968
-        private System.String m_PageNumberFormat;       // A0968
-        private System.Single m_PageNumberPrintMargin;  // A0968
-        private System.String m_HeaderText;             // A0968
-        private System.Single m_HeaderTopMargin;        // A0968
-        private System.Single m_HeaderLeftMargin;       // A0968A
-        private System.String m_FooterText;             // A0968
-        private System.Single m_FooterBottomMargin;     // A0968
-        private System.Single m_FooterLeftMargin;       // A0968
-        private PaperKind m_PaperKind;            // A0968
-        private System.Boolean m_Landscape = false;     // A0968
-        private Margins m_Margins;                      // A0968
-        private TextPrintPreviewDialogToolButtonStyle m_ToolButtonStyle;   // A0968
-        private System.String m_DocumentName;           // A0968
+        private System.String m_Text = DEFALT_TEXT;
+        private Size m_Size = new Size(800, 600);
+        private System.Drawing.Font m_Font;
+        private System.String m_Rtf;
+        private TextPrintPreviewDialogTextStyle m_TextStyle;
+        private Int32 m_TabLength;
+        private TextPrintPreviewDialogPageNumberPrintStyle m_PageNumberPrintStyle;
+        private System.String m_PageNumberFormat;
+        private System.Single m_PageNumberPrintMargin;
+        private System.String m_HeaderText;
+        private System.Single m_HeaderTopMargin;
+        private System.Single m_HeaderLeftMargin;
+        private System.String m_FooterText;
+        private System.Single m_FooterBottomMargin;
+        private System.Single m_FooterLeftMargin;
+        private PaperKind m_PaperKind;
+        private System.Boolean m_Landscape = false;
+        private Margins m_Margins;
+        private TextPrintPreviewDialogToolButtonStyle m_ToolButtonStyle;
+        private System.String m_DocumentName;
 
         #endregion
 
@@ -138,30 +138,30 @@ namespace Man.Windows.Forms
             /* ▼標準プロパティ定義ここから▼ *****/
 
             m_Text = DEFALT_TEXT;
-            m_Size = new Size(800, 600);        // A0968
+            m_Size = new Size(800, 600);
             // This must match the DefaultValue string on the Font property, or the designer will
             // treat the default font as changed.
-            m_Font = new Font("MS UI Gothic", 9f);       // A0968
-            m_Rtf = DEFAULT_RTF;                // A0968
-            m_TextStyle = DEFAULT_TEXT_STYLE;   // A0968
-            m_TabLength = DEFAULT_TAB_LENGTH;   // A0968
-            m_PageNumberPrintStyle = DEFAULT_PAGE_NUMBER_PRINT_STYLE;  // A0968
+            m_Font = new Font("MS UI Gothic", 9f);
+            m_Rtf = DEFAULT_RTF;
+            m_TextStyle = DEFAULT_TEXT_STYLE;
+            m_TabLength = DEFAULT_TAB_LENGTH;
+            m_PageNumberPrintStyle = DEFAULT_PAGE_NUMBER_PRINT_STYLE;
             // The default value here and in the attribute must stay identical for the designer to
             // omit it.
-            m_PageNumberFormat = "&p / &P";     // A0968
-            m_PageNumberPrintMargin = DEFAULT_PAGE_NUMBER_PRINT_MARGIN;  // A0968
-            m_HeaderText = DEFAULT_HEADER_TEXT;                // A0968
-            m_HeaderTopMargin = DEFAULT_HEADER_TOP_MARGIN;     // A0968
-            m_HeaderLeftMargin = DEFAULT_HEADER_LEFT_MARGIN;   // A0968
-            m_FooterText = DEFAULT_FOOTER_TEXT;                // A0968
-            m_FooterBottomMargin = DEFAULT_FOOTER_BOTTOM_MARGIN;  // A0968
-            m_FooterLeftMargin = DEFAULT_FOOTER_LEFT_MARGIN;      // A0968
-            m_PaperKind = DEFAULT_PAPER_KIND;          // A0968
-            m_Landscape = false;                // A0968
+            m_PageNumberFormat = "&p / &P";
+            m_PageNumberPrintMargin = DEFAULT_PAGE_NUMBER_PRINT_MARGIN;
+            m_HeaderText = DEFAULT_HEADER_TEXT;
+            m_HeaderTopMargin = DEFAULT_HEADER_TOP_MARGIN;
+            m_HeaderLeftMargin = DEFAULT_HEADER_LEFT_MARGIN;
+            m_FooterText = DEFAULT_FOOTER_TEXT;
+            m_FooterBottomMargin = DEFAULT_FOOTER_BOTTOM_MARGIN;
+            m_FooterLeftMargin = DEFAULT_FOOTER_LEFT_MARGIN;
+            m_PaperKind = DEFAULT_PAPER_KIND;
+            m_Landscape = false;
             // These margins are in hundredths of an inch, so the default is one inch on each side.
-            m_Margins = new Margins(100, 100, 100, 100); // A0968
-            m_ToolButtonStyle = DEFAULT_TOOL_BUTTON_STYLE;  // A0968
-            m_DocumentName = DEFAULT_DOCUMENT_NAME;  // A0968
+            m_Margins = new Margins(100, 100, 100, 100);
+            m_ToolButtonStyle = DEFAULT_TOOL_BUTTON_STYLE;
+            m_DocumentName = DEFAULT_DOCUMENT_NAME;
             /* ▲標準プロパティ定義ここまで▲ *****/
 
             InitializeComponent();
@@ -442,7 +442,7 @@ namespace Man.Windows.Forms
         public void ShowDialog(IWin32Window owner)
         {
             //ダイアログクラスのインスタンスを生成します
-            PrintPreviewForm form = new PrintPreviewForm();	// A0969
+            PrintPreviewForm form = new PrintPreviewForm();
 
             // 共通プロパティのセット
             form.dl(this.m_TextStyle);
