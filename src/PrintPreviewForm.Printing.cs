@@ -31,40 +31,40 @@ internal sealed partial class PrintPreviewForm
     /// <summary>
     /// デザイナ サポートに必要なメソッドです。
     /// </summary>
-    private void dt()
+    private void InitializeComponent()
     {
-        this.bz = new System.ComponentModel.Container();
-        this.cn = new ToolTip(this.bz);
-        this.dk = new ImageList(this.bz);
-        this.ay = new PrintDocument();
-        this.bz.Add(this.ay);
-        this.bs = new PrintEventHandler(this.BeginPrintDocument);
-        this.bt = new PrintPageEventHandler(this.PrintDocumentPage);
-        this.bu = new PrintEventHandler(this.EndPrintDocument);
-        this.ay.BeginPrint += this.bs;
-        this.ay.PrintPage += this.bt;
-        this.ay.EndPrint += this.bu;
+        this.components = new System.ComponentModel.Container();
+        this.toolTip = new ToolTip(this.components);
+        this.toolImageList = new ImageList(this.components);
+        this.printDocument = new PrintDocument();
+        this.components.Add(this.printDocument);
+        this.beginPrintHandler = new PrintEventHandler(this.BeginPrintDocument);
+        this.printPageHandler = new PrintPageEventHandler(this.PrintDocumentPage);
+        this.endPrintHandler = new PrintEventHandler(this.EndPrintDocument);
+        this.printDocument.BeginPrint += this.beginPrintHandler;
+        this.printDocument.PrintPage += this.printPageHandler;
+        this.printDocument.EndPrint += this.endPrintHandler;
 
         this.previewControl = new PrintPreviewControl();
         this.previewControl.Dock = DockStyle.Fill;
-        this.previewControl.Document = this.ay;
+        this.previewControl.Document = this.printDocument;
 
         // テキスト形式のツールバー
-        this.ca = new Panel();
-        this.ca.Dock = DockStyle.Top;
-        this.ca.Height = 30;
-        this.ck = new Button();
-        this.cr = new Button();
-        this.ci = new Button();
-        this.co = new ZoomComboBox();
-        this.co.Width = 60;
-        this.ch = new Button();
-        this.ce = new Button();
-        this.cp = new PageNumberTextBox();
-        this.cp.Width = 40;
-        this.cd = new Button();
-        this.cm = new Button();
-        Control[] panelControls = { ck, cr, ci, co, ch, ce, cp, cd, cm };
+        this.textToolBar = new Panel();
+        this.textToolBar.Dock = DockStyle.Top;
+        this.textToolBar.Height = 30;
+        this.printButton = new Button();
+        this.pageSetupButton = new Button();
+        this.zoomOutButton = new Button();
+        this.zoomComboBox = new ZoomComboBox();
+        this.zoomComboBox.Width = 60;
+        this.zoomInButton = new Button();
+        this.previousPageButton = new Button();
+        this.pageNumberTextBox = new PageNumberTextBox();
+        this.pageNumberTextBox.Width = 40;
+        this.nextPageButton = new Button();
+        this.closeButton = new Button();
+        Control[] panelControls = { printButton, pageSetupButton, zoomOutButton, zoomComboBox, zoomInButton, previousPageButton, pageNumberTextBox, nextPageButton, closeButton };
         String[] panelTexts = { "印刷", "ページ設定", "縮小", "倍率", "拡大", "前のページ", "ページ", "次のページ", "閉じる" };
         Int32 left = 0;
         for (Int32 i = 0; i < panelControls.Length; i++)
@@ -73,169 +73,169 @@ internal sealed partial class PrintPreviewForm
             {
                 panelControls[i].Text = panelTexts[i];
             }
-            this.cn.SetToolTip(panelControls[i], panelTexts[i]);
+            this.toolTip.SetToolTip(panelControls[i], panelTexts[i]);
             panelControls[i].Location = new Point(left + 3, 3);
             left = panelControls[i].Right;
-            this.ca.Controls.Add(panelControls[i]);
+            this.textToolBar.Controls.Add(panelControls[i]);
         }
 
         // アイコン形式のツールバー (絵がないため、アイコンは空白の 16x16 の代替画像です)
-        this.cs = new ToolStrip();
-        this.cs.ImageList = this.dk;
-        this.ct = new ToolStripSeparator();
-        this.cu = new ToolStripButton("印刷");
-        this.cv = new ToolStripSeparator();
-        this.cw = new ToolStripButton("縮小");
-        this.cx = new ToolStripComboBox();
-        this.cx.Items.AddRange(ZoomComboBox.DefaultItemText.Split('\t'));
-        this.cx.Width = 60;
-        this.cy = new ToolStripButton("拡大");
-        this.cz = new ToolStripSeparator();
-        this.da = new ToolStripButton("前のページ");
-        this.db = new ToolStripTextBox();
-        this.db.TextBox.MinimumSize = new Size(40, 0);
-        this.dc = new ToolStripLabel();
-        this.dd = new ToolStripButton("次のページ");
-        this.de = new ToolStripSeparator();
-        this.df = new ToolStripButton("ページ設定");
-        this.dg = new ToolStripSeparator();
-        this.dh = new ToolStripButton("閉じる");
-        this.cs.Items.AddRange(new ToolStripItem[] { ct, cu, cv, cw, cx, cy, cz, da, db, dc, dd, de, df, dg, dh });
-        foreach (ToolStripItem item in this.cs.Items)
+        this.iconToolStrip = new ToolStrip();
+        this.iconToolStrip.ImageList = this.toolImageList;
+        this.printSeparator = new ToolStripSeparator();
+        this.printToolButton = new ToolStripButton("印刷");
+        this.zoomSeparator = new ToolStripSeparator();
+        this.zoomOutToolButton = new ToolStripButton("縮小");
+        this.zoomToolComboBox = new ToolStripComboBox();
+        this.zoomToolComboBox.Items.AddRange(ZoomComboBox.DefaultItemText.Split('\t'));
+        this.zoomToolComboBox.Width = 60;
+        this.zoomInToolButton = new ToolStripButton("拡大");
+        this.pageSeparator = new ToolStripSeparator();
+        this.previousPageToolButton = new ToolStripButton("前のページ");
+        this.pageNumberToolTextBox = new ToolStripTextBox();
+        this.pageNumberToolTextBox.TextBox.MinimumSize = new Size(40, 0);
+        this.pageCountToolLabel = new ToolStripLabel();
+        this.nextPageToolButton = new ToolStripButton("次のページ");
+        this.pageSetupSeparator = new ToolStripSeparator();
+        this.pageSetupToolButton = new ToolStripButton("ページ設定");
+        this.closeSeparator = new ToolStripSeparator();
+        this.closeToolButton = new ToolStripButton("閉じる");
+        this.iconToolStrip.Items.AddRange(new ToolStripItem[] { printSeparator, printToolButton, zoomSeparator, zoomOutToolButton, zoomToolComboBox, zoomInToolButton, pageSeparator, previousPageToolButton, pageNumberToolTextBox, pageCountToolLabel, nextPageToolButton, pageSetupSeparator, pageSetupToolButton, closeSeparator, closeToolButton });
+        foreach (ToolStripItem item in this.iconToolStrip.Items)
         {
             if (item is ToolStripButton)
             {
                 item.DisplayStyle = ToolStripItemDisplayStyle.Image;
-                item.ImageIndex = this.dk.Images.Count;
-                this.dk.Images.Add(new Bitmap(16, 16));
+                item.ImageIndex = this.toolImageList.Images.Count;
+                this.toolImageList.Images.Add(new Bitmap(16, 16));
             }
         }
-        this.cu.Click += new EventHandler(this.dn);
-        this.cw.Click += new EventHandler(this.ds);
-        this.cx.SelectedIndexChanged += new EventHandler(this.dq);
-        this.cx.Validated += new EventHandler(this.dr);
-        this.cy.Click += new EventHandler(this.dp);
-        this.da.Click += new EventHandler(this.dt);
-        this.db.Validated += new EventHandler(this.du);
-        this.dd.Click += new EventHandler(this.dv);
-        this.df.Click += new EventHandler(this.dw);
-        this.dh.Click += new EventHandler(this.dx);
+        this.printToolButton.Click += new EventHandler(this.PrintClick);
+        this.zoomOutToolButton.Click += new EventHandler(this.ZoomOutClick);
+        this.zoomToolComboBox.SelectedIndexChanged += new EventHandler(this.ZoomSelectedIndexChanged);
+        this.zoomToolComboBox.Validated += new EventHandler(this.ZoomValidated);
+        this.zoomInToolButton.Click += new EventHandler(this.ZoomInClick);
+        this.previousPageToolButton.Click += new EventHandler(this.PreviousPageClick);
+        this.pageNumberToolTextBox.Validated += new EventHandler(this.PageNumberValidated);
+        this.nextPageToolButton.Click += new EventHandler(this.NextPageClick);
+        this.pageSetupToolButton.Click += new EventHandler(this.PageSetupClick);
+        this.closeToolButton.Click += new EventHandler(this.CloseClick);
 
         this.Text = "印刷プレビュー";
         this.KeyPreview = true;
         this.Controls.Add(this.previewControl);
-        this.Controls.Add(this.ca);
-        this.Controls.Add(this.cs);
+        this.Controls.Add(this.textToolBar);
+        this.Controls.Add(this.iconToolStrip);
     }
 
     #region 設定
 
-    internal void dl(TextPrintPreviewDialogTextStyle value)
+    internal void SetTextStyle(TextPrintPreviewDialogTextStyle value)
     {
-        this.bc = value;
+        this.textStyle = value;
     }
 
-    internal void dl(Font value)
+    internal void SetFont(Font value)
     {
-        this.be = value;
+        this.printFont = value;
     }
 
-    internal void dn(Int32 value)
+    internal void SetTabLength(Int32 value)
     {
-        this.bh = value;
+        this.tabLength = value;
     }
 
-    internal void dm(String value)
+    internal void SetPlainText(String value)
     {
-        this.bd = value;
+        this.plainText = value;
     }
 
-    internal void dn(String value)
+    internal void SetRtf(String value)
     {
-        this.bg = value;
+        this.rtfText = value;
     }
 
     /// <summary>
     /// 用紙の種類を設定します。プリンターにその種類の用紙がなければ、プリンターの既定の用紙のままです。
     /// </summary>
-    internal void dl(PaperKind value)
+    internal void SetPaperKind(PaperKind value)
     {
-        this.az = value;
-        foreach (PaperSize size in this.ay.PrinterSettings.PaperSizes)
+        this.paperKind = value;
+        foreach (PaperSize size in this.printDocument.PrinterSettings.PaperSizes)
         {
-            if (size.Kind == this.az)
+            if (size.Kind == this.paperKind)
             {
-                this.ay.DefaultPageSettings.PaperSize = size;
+                this.printDocument.DefaultPageSettings.PaperSize = size;
                 break;
             }
         }
     }
 
-    internal void dl(Boolean value)
+    internal void SetLandscape(Boolean value)
     {
-        this.ba = value;
-        this.ay.DefaultPageSettings.Landscape = this.ba;
+        this.landscape = value;
+        this.printDocument.DefaultPageSettings.Landscape = this.landscape;
     }
 
-    internal void dl(Margins value)
+    internal void SetMargins(Margins value)
     {
-        this.bf = value;
-        this.ay.DefaultPageSettings.Margins = this.bf;
+        this.margins = value;
+        this.printDocument.DefaultPageSettings.Margins = this.margins;
     }
 
-    internal void dl(TextPrintPreviewDialogPageNumberPrintStyle value)
+    internal void SetPageNumberPrintStyle(TextPrintPreviewDialogPageNumberPrintStyle value)
     {
-        this.bi = value;
+        this.pageNumberPrintStyle = value;
     }
 
-    internal void dp(String value)
+    internal void SetPageNumberFormat(String value)
     {
-        this.bj = value;
+        this.pageNumberFormat = value;
     }
 
-    internal void dl(Single value)
+    internal void SetPageNumberPrintMargin(Single value)
     {
-        this.bk = value;
+        this.pageNumberPrintMargin = value;
     }
 
-    internal void dq(String value)
+    internal void SetHeaderText(String value)
     {
-        this.bl = value;
+        this.headerText = value;
     }
 
-    internal void dm(Single value)
+    internal void SetHeaderTopMargin(Single value)
     {
-        this.bm = value;
+        this.headerTopMargin = value;
     }
 
-    internal void dn(Single value)
+    internal void SetHeaderLeftMargin(Single value)
     {
-        this.bn = value;
+        this.headerLeftMargin = value;
     }
 
-    internal void dr(String value)
+    internal void SetFooterText(String value)
     {
-        this.bo = value;
+        this.footerText = value;
     }
 
-    internal void dp(Single value)
+    internal void SetFooterBottomMargin(Single value)
     {
-        this.bp = value;
+        this.footerBottomMargin = value;
     }
 
-    internal void dq(Single value)
+    internal void SetFooterLeftMargin(Single value)
     {
-        this.bq = value;
+        this.footerLeftMargin = value;
     }
 
-    internal void dl(TextPrintPreviewDialogToolButtonStyle value)
+    internal void SetToolButtonStyle(TextPrintPreviewDialogToolButtonStyle value)
     {
-        this.br = value;
+        this.toolButtonStyle = value;
     }
 
-    internal void dl(String value)
+    internal void SetDocumentName(String value)
     {
-        this.ay.DocumentName = value;
+        this.printDocument.DocumentName = value;
     }
 
     #endregion
@@ -245,29 +245,29 @@ internal sealed partial class PrintPreviewForm
     /// <summary>
     /// 印刷ダイアログを表示し、OK が押されたら全ページを選ばれたプリンターで印刷します。
     /// </summary>
-    internal void he()
+    internal void Print()
     {
         using (PrintDialog dialog = new PrintDialog())
         {
-            dialog.Document = this.ay;
+            dialog.Document = this.printDocument;
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 // プレビューが残した印刷コントローラーではなく、プリンターに印刷します。
-                this.ay.PrintController = new StandardPrintController();
-                this.ay.Print();
+                this.printDocument.PrintController = new StandardPrintController();
+                this.printDocument.Print();
             }
         }
     }
 
     private void BeginPrintDocument(object sender, PrintEventArgs e)
     {
-        this.aw = 0;
-        this.at = 0;
-        this.ax = 0;
-        this.ar = 0;
-        if (this.bc == TextPrintPreviewDialogTextStyle.Rtf)
+        this.textPosition = 0;
+        this.rtfPosition = 0;
+        this.printingPage = 0;
+        this.pageCount = 0;
+        if (this.textStyle == TextPrintPreviewDialogTextStyle.Rtf)
         {
-            this.au.Rtf = this.bg;
+            this.nativeRichTextBox.Rtf = this.rtfText;
         }
     }
 
@@ -275,30 +275,30 @@ internal sealed partial class PrintPreviewForm
     {
         // Mono の libgdiplus は文字を 1 ポイントを 1 単位として置くが、プリンターの Graphics では図形を
         // 1/100 インチ単位で置くため、文字をプレビューと同じ位置と大きさに縮めます。Graphics は全ページで共有されます。
-        if (Type.GetType("Mono.Runtime") != null && this.ay.PrintController is StandardPrintController)
+        if (Type.GetType("Mono.Runtime") != null && this.printDocument.PrintController is StandardPrintController)
         {
             e.Graphics.ResetTransform();
             e.Graphics.ScaleTransform(0.72f, 0.72f);
         }
-        if (this.ax == 0)
+        if (this.printingPage == 0)
         {
             // 最初のページを描く前に全ページを測り、総ページ数を求めます。
             do
             {
-                this.ar++;
+                this.pageCount++;
                 PrintBody(e, false);
             } while (e.HasMorePages);
-            this.aw = 0;
-            this.at = 0;
+            this.textPosition = 0;
+            this.rtfPosition = 0;
         }
-        this.ax++;
+        this.printingPage++;
         PrintBody(e, true);
         PrintHeaderAndFooter(e);
     }
 
     private void EndPrintDocument(object sender, PrintEventArgs e)
     {
-        ShowPage(Math.Min(this.aq, this.ar));
+        ShowPage(Math.Min(this.currentPage, this.pageCount));
     }
 
     /// <summary>
@@ -308,25 +308,25 @@ internal sealed partial class PrintPreviewForm
     /// <param name="draw">描画する場合 true、測るだけの場合 false。</param>
     private void PrintBody(PrintPageEventArgs e, Boolean draw)
     {
-        if (this.bc == TextPrintPreviewDialogTextStyle.Rtf)
+        if (this.textStyle == TextPrintPreviewDialogTextStyle.Rtf)
         {
-            Int32 next = this.au.FormatRange(!draw, e, this.at, this.au.TextLength);
-            e.HasMorePages = this.at < next && next < this.au.TextLength;
-            this.at = next;
+            Int32 next = this.nativeRichTextBox.FormatRange(!draw, e, this.rtfPosition, this.nativeRichTextBox.TextLength);
+            e.HasMorePages = this.rtfPosition < next && next < this.nativeRichTextBox.TextLength;
+            this.rtfPosition = next;
             return;
         }
-        String text = this.bd.Replace("\t", new String(' ', this.bh)).Substring(this.aw);
+        String text = this.plainText.Replace("\t", new String(' ', this.tabLength)).Substring(this.textPosition);
         Int32 chars;
         Int32 lines;
         using (StringFormat format = new StringFormat(StringFormatFlags.LineLimit | StringFormatFlags.NoClip))
         {
-            e.Graphics.MeasureString(text, this.be, e.MarginBounds.Size, format, out chars, out lines);
+            e.Graphics.MeasureString(text, this.printFont, e.MarginBounds.Size, format, out chars, out lines);
             if (draw)
             {
-                e.Graphics.DrawString(text.Substring(0, chars), this.be, Brushes.Black, e.MarginBounds, format);
+                e.Graphics.DrawString(text.Substring(0, chars), this.printFont, Brushes.Black, e.MarginBounds, format);
             }
         }
-        this.aw += chars;
+        this.textPosition += chars;
         e.HasMorePages = 0 < chars && chars < text.Length;
     }
 
@@ -337,22 +337,22 @@ internal sealed partial class PrintPreviewForm
     {
         Graphics g = e.Graphics;
         Rectangle page = e.PageBounds;
-        g.DrawString(this.bl, this.be, Brushes.Black, page.Left + this.bn, page.Top + this.bm);
-        g.DrawString(this.bo, this.be, Brushes.Black,
-            page.Left + this.bq, page.Bottom - this.bp - g.MeasureString(this.bo, this.be).Height);
-        if (this.bi == TextPrintPreviewDialogPageNumberPrintStyle.None)
+        g.DrawString(this.headerText, this.printFont, Brushes.Black, page.Left + this.headerLeftMargin, page.Top + this.headerTopMargin);
+        g.DrawString(this.footerText, this.printFont, Brushes.Black,
+            page.Left + this.footerLeftMargin, page.Bottom - this.footerBottomMargin - g.MeasureString(this.footerText, this.printFont).Height);
+        if (this.pageNumberPrintStyle == TextPrintPreviewDialogPageNumberPrintStyle.None)
         {
             return;
         }
-        String number = this.bj.Replace("&p", this.ax.ToString()).Replace("&P", this.ar.ToString());
-        SizeF size = g.MeasureString(number, this.be);
+        String number = this.pageNumberFormat.Replace("&p", this.printingPage.ToString()).Replace("&P", this.pageCount.ToString());
+        SizeF size = g.MeasureString(number, this.printFont);
         // スタイルの値は 1 から 3 が上、4 から 6 が下で、それぞれ左、中央、右の順です。
-        Int32 column = ((Int32)this.bi - 1) % 3;
-        Single x = column == 0 ? page.Left + this.bk
+        Int32 column = ((Int32)this.pageNumberPrintStyle - 1) % 3;
+        Single x = column == 0 ? page.Left + this.pageNumberPrintMargin
             : column == 1 ? page.Left + (page.Width - size.Width) / 2
-            : page.Right - this.bk - size.Width;
-        Single y = (Int32)this.bi <= 3 ? page.Top + this.bk : page.Bottom - this.bk - size.Height;
-        g.DrawString(number, this.be, Brushes.Black, x, y);
+            : page.Right - this.pageNumberPrintMargin - size.Width;
+        Single y = (Int32)this.pageNumberPrintStyle <= 3 ? page.Top + this.pageNumberPrintMargin : page.Bottom - this.pageNumberPrintMargin - size.Height;
+        g.DrawString(number, this.printFont, Brushes.Black, x, y);
     }
 
     #endregion
@@ -362,7 +362,7 @@ internal sealed partial class PrintPreviewForm
     /// <summary>
     /// プレビューがクリックされたらフォーカスを移し、ホイールと Ctrl キーがフォームに届くようにします。
     /// </summary>
-    private void dl(object sender, EventArgs e)
+    private void PreviewControlClick(object sender, EventArgs e)
     {
         this.previewControl.Focus();
     }
@@ -370,7 +370,7 @@ internal sealed partial class PrintPreviewForm
     /// <summary>
     /// ボタンが受け取ったホイールを一度だけフォームのホイール処理に渡します。
     /// </summary>
-    private void dl(object sender, MouseEventArgs e)
+    private void ToolBarMouseWheel(object sender, MouseEventArgs e)
     {
         HandledMouseEventArgs handled = e as HandledMouseEventArgs;
         if (handled != null)
@@ -380,22 +380,22 @@ internal sealed partial class PrintPreviewForm
         OnMouseWheel(e);
     }
 
-    private void dm(object sender, EventArgs e)
+    private void PrintPreviewFormLoad(object sender, EventArgs e)
     {
-        this.cs.Visible = this.br == TextPrintPreviewDialogToolButtonStyle.Icon;
-        this.ca.Visible = !this.cs.Visible;
-        dq(this.co, e);
+        this.iconToolStrip.Visible = this.toolButtonStyle == TextPrintPreviewDialogToolButtonStyle.Icon;
+        this.textToolBar.Visible = !this.iconToolStrip.Visible;
+        ZoomSelectedIndexChanged(this.zoomComboBox, e);
     }
 
-    private void dn(object sender, EventArgs e)
+    private void PrintClick(object sender, EventArgs e)
     {
-        he();
+        Print();
     }
 
     /// <summary>
     /// 一覧の次に大きい倍率にします。最大の倍率ではそのままです。
     /// </summary>
-    private void dp(object sender, EventArgs e)
+    private void ZoomInClick(object sender, EventArgs e)
     {
         Int32 current = CurrentZoomPercent();
         Int32 percent = Array.Find(ZoomPercents, p => current < p);
@@ -405,9 +405,9 @@ internal sealed partial class PrintPreviewForm
         }
     }
 
-    private void dq(object sender, EventArgs e)
+    private void ZoomSelectedIndexChanged(object sender, EventArgs e)
     {
-        Object item = sender == this.cx ? this.cx.SelectedItem : this.co.SelectedItem;
+        Object item = sender == this.zoomToolComboBox ? this.zoomToolComboBox.SelectedItem : this.zoomComboBox.SelectedItem;
         if (item != null)
         {
             ShowZoom(Int32.Parse((String)item));
@@ -417,10 +417,10 @@ internal sealed partial class PrintPreviewForm
     /// <summary>
     /// 入力された倍率が一覧の最小から最大までの整数なら適用し、それ以外なら現在の倍率に戻します。
     /// </summary>
-    private void dr(object sender, EventArgs e)
+    private void ZoomValidated(object sender, EventArgs e)
     {
         Int32 percent;
-        if (!Int32.TryParse(sender == this.cx ? this.cx.Text : this.co.Text, out percent)
+        if (!Int32.TryParse(sender == this.zoomToolComboBox ? this.zoomToolComboBox.Text : this.zoomComboBox.Text, out percent)
             || percent < ZoomPercents[0] || ZoomPercents[ZoomPercents.Length - 1] < percent)
         {
             percent = CurrentZoomPercent();
@@ -431,7 +431,7 @@ internal sealed partial class PrintPreviewForm
     /// <summary>
     /// 一覧の次に小さい倍率にします。最小の倍率ではそのままです。
     /// </summary>
-    private void ds(object sender, EventArgs e)
+    private void ZoomOutClick(object sender, EventArgs e)
     {
         Int32 current = CurrentZoomPercent();
         Int32 percent = Array.FindLast(ZoomPercents, p => p < current);
@@ -441,35 +441,35 @@ internal sealed partial class PrintPreviewForm
         }
     }
 
-    private void dt(object sender, EventArgs e)
+    private void PreviousPageClick(object sender, EventArgs e)
     {
-        if (1 < this.aq)
+        if (1 < this.currentPage)
         {
-            ShowPage(this.aq - 1);
+            ShowPage(this.currentPage - 1);
         }
     }
 
-    private void du(object sender, EventArgs e)
+    private void PageNumberValidated(object sender, EventArgs e)
     {
-        ShowPage(this.cp.AcceptPage(sender == this.db ? this.db.Text : this.cp.Text));
+        ShowPage(this.pageNumberTextBox.AcceptPage(sender == this.pageNumberToolTextBox ? this.pageNumberToolTextBox.Text : this.pageNumberTextBox.Text));
     }
 
-    private void dv(object sender, EventArgs e)
+    private void NextPageClick(object sender, EventArgs e)
     {
-        if (this.aq < this.ar)
+        if (this.currentPage < this.pageCount)
         {
-            ShowPage(this.aq + 1);
+            ShowPage(this.currentPage + 1);
         }
     }
 
     /// <summary>
     /// ページ設定ダイアログを表示し、OK が押されたらプレビューと総ページ数を作り直します。
     /// </summary>
-    private void dw(object sender, EventArgs e)
+    private void PageSetupClick(object sender, EventArgs e)
     {
         using (PageSetupDialog dialog = new PageSetupDialog())
         {
-            dialog.Document = this.ay;
+            dialog.Document = this.printDocument;
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 this.previewControl.InvalidatePreview();
@@ -477,7 +477,7 @@ internal sealed partial class PrintPreviewForm
         }
     }
 
-    private void dx(object sender, EventArgs e)
+    private void CloseClick(object sender, EventArgs e)
     {
         this.Close();
     }
@@ -498,8 +498,8 @@ internal sealed partial class PrintPreviewForm
     private void ShowZoom(Int32 percent)
     {
         this.previewControl.Zoom = percent / 100.0;
-        this.co.Text = percent.ToString();
-        this.cx.Text = this.co.Text;
+        this.zoomComboBox.Text = percent.ToString();
+        this.zoomToolComboBox.Text = this.zoomComboBox.Text;
     }
 
     /// <summary>
@@ -507,10 +507,10 @@ internal sealed partial class PrintPreviewForm
     /// </summary>
     private void ShowPage(Int32 page)
     {
-        this.aq = page;
+        this.currentPage = page;
         this.previewControl.StartPage = page - 1;
-        this.cp.SetPage(page, this.ar);
-        this.db.Text = page.ToString();
-        this.dc.Text = "/ " + this.ar;
+        this.pageNumberTextBox.SetPage(page, this.pageCount);
+        this.pageNumberToolTextBox.Text = page.ToString();
+        this.pageCountToolLabel.Text = "/ " + this.pageCount;
     }
 }

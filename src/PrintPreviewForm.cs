@@ -7,11 +7,11 @@ using Man.Windows.Forms;
 
 internal sealed partial class PrintPreviewForm : Form
 {
-    private Int32 aq;
-    private Int32 ar;
-    private Int32 at;
-    private NativeRichTextBox au;
-    private System.Windows.Forms.RichTextBox av;
+    private Int32 currentPage;
+    private Int32 pageCount;
+    private Int32 rtfPosition;
+    private NativeRichTextBox nativeRichTextBox;
+    private System.Windows.Forms.RichTextBox richTextBox;
     [StructLayout(LayoutKind.Sequential)]
     private struct ScrollInfo
     {
@@ -23,165 +23,163 @@ internal sealed partial class PrintPreviewForm : Form
         public int Position;//値
         public int TrackPosition;
     }
-    private Int32 aw;
-    private Int32 ax;
-    private PrintDocument ay;
-    private PaperKind az;
-    private bool ba;
+    private Int32 textPosition;
+    private Int32 printingPage;
+    private PrintDocument printDocument;
+    private PaperKind paperKind;
+    private bool landscape;
     private String bb;
-    private TextPrintPreviewDialogTextStyle bc;
-    private String bd;
-    private Font be;
-    private Margins bf;
-    private String bg;
-    private Int32 bh;
-    private TextPrintPreviewDialogPageNumberPrintStyle bi;
-    private String bj;
-    private float bk;
-    private String bl;
-    private float bm;
-    private float bn;
-    private String bo;
-    private float bp;
-    private float bq;
-    private TextPrintPreviewDialogToolButtonStyle br;
-    private PrintEventHandler bs;
-    private PrintPageEventHandler bt;
-    private PrintEventHandler bu;
-    private Boolean bv;
-    private System.ComponentModel.IContainer bz;
-    private Panel ca;
+    private TextPrintPreviewDialogTextStyle textStyle;
+    private String plainText;
+    private Font printFont;
+    private Margins margins;
+    private String rtfText;
+    private Int32 tabLength;
+    private TextPrintPreviewDialogPageNumberPrintStyle pageNumberPrintStyle;
+    private String pageNumberFormat;
+    private float pageNumberPrintMargin;
+    private String headerText;
+    private float headerTopMargin;
+    private float headerLeftMargin;
+    private String footerText;
+    private float footerBottomMargin;
+    private float footerLeftMargin;
+    private TextPrintPreviewDialogToolButtonStyle toolButtonStyle;
+    private PrintEventHandler beginPrintHandler;
+    private PrintPageEventHandler printPageHandler;
+    private PrintEventHandler endPrintHandler;
+    private Boolean controlKeyDown;
+    private System.ComponentModel.IContainer components;
+    private Panel textToolBar;
     protected PrintPreviewControl previewControl;
     private Panel cc;
-    private Button cd;
-    private Button ce;
+    private Button nextPageButton;
+    private Button previousPageButton;
     private Panel cf;
     private Panel cg;
-    private Button ch;
-    private Button ci;
+    private Button zoomInButton;
+    private Button zoomOutButton;
     private Panel cj;
-    private Button ck;
+    private Button printButton;
     private Panel cl;
-    private Button cm;
-    private ToolTip cn;
-    private ZoomComboBox co;
-    private PageNumberTextBox cp;
+    private Button closeButton;
+    private ToolTip toolTip;
+    private ZoomComboBox zoomComboBox;
+    private PageNumberTextBox pageNumberTextBox;
     private Panel cq;
-    private Button cr;
-    private ToolStrip cs;
-    private ToolStripSeparator ct;
-    private ToolStripButton cu;
-    private ToolStripSeparator cv;
-    private ToolStripButton cw;
-    private ToolStripComboBox cx;
-    private ToolStripButton cy;
-    private ToolStripSeparator cz;
-    private ToolStripButton da;
-    private ToolStripTextBox db;
-    private ToolStripLabel dc;
-    private ToolStripButton dd;
-    private ToolStripSeparator de;
-    private ToolStripButton df;
-    private ToolStripSeparator dg;
-    private ToolStripButton dh;
+    private Button pageSetupButton;
+    private ToolStrip iconToolStrip;
+    private ToolStripSeparator printSeparator;
+    private ToolStripButton printToolButton;
+    private ToolStripSeparator zoomSeparator;
+    private ToolStripButton zoomOutToolButton;
+    private ToolStripComboBox zoomToolComboBox;
+    private ToolStripButton zoomInToolButton;
+    private ToolStripSeparator pageSeparator;
+    private ToolStripButton previousPageToolButton;
+    private ToolStripTextBox pageNumberToolTextBox;
+    private ToolStripLabel pageCountToolLabel;
+    private ToolStripButton nextPageToolButton;
+    private ToolStripSeparator pageSetupSeparator;
+    private ToolStripButton pageSetupToolButton;
+    private ToolStripSeparator closeSeparator;
+    private ToolStripButton closeToolButton;
     private ToolStripButton di;
     private ToolStripButton dj;
-    private ImageList dk;
+    private ImageList toolImageList;
  
     [DllImport("User32.dll", EntryPoint = "SendMessage")]
-    private static extern IntPtr dl(
-        IntPtr p0,
-        Int32 p1,
-        Int32 p2,
-        Int32[] p3);
+    private static extern IntPtr SendMessage(
+        IntPtr hWnd,
+        Int32 msg,
+        Int32 wParam,
+        Int32[] lParam);
 
     /// <summary>
     /// These are the vertical-scroll message code and the request that carries a thumb position.
     /// </summary>
-    private static readonly uint bw = 0x115;
+    private static readonly uint WM_VSCROLL = 0x115;
     /// <summary>
     /// This one value serves both as the info mask passed to the scroll calls and as the low word
     /// of the scroll message.
     /// </summary>
-    private static readonly uint bx = 4;
+    private static readonly uint SB_THUMBPOSITION = 4;
   
     [DllImport("user32.dll", EntryPoint = "SetScrollInfo")]
-    private static extern int dl(IntPtr p0, ScrollBarType p1, ref ScrollInfo p2, bool p3);
+    private static extern int SetScrollInfo(IntPtr hWnd, ScrollBarType bar, ref ScrollInfo scrollInfo, bool redraw);
   
     [DllImport("user32.dll", EntryPoint = "GetScrollInfo")]
-    private static extern int dl(IntPtr p0, ScrollBarType p1, ref ScrollInfo p2);
+    private static extern int GetScrollInfo(IntPtr hWnd, ScrollBarType bar, ref ScrollInfo scrollInfo);
     [DllImport("user32.dll", EntryPoint = "PostMessage")]
-    private static extern Boolean dl(IntPtr p0, UInt32 p1, IntPtr p2, IntPtr p3);
+    private static extern Boolean PostMessage(IntPtr hWnd, UInt32 msg, IntPtr wParam, IntPtr lParam);
 
     internal PrintPreviewForm()
     {
-        dt();
+        InitializeComponent();
 
         //自作フィールド初期化
-        this.aw = 0;
-        this.ax = 0;
-        this.az = PaperKind.A4;
-        this.ba = false;
+        this.textPosition = 0;
+        this.printingPage = 0;
+        this.paperKind = PaperKind.A4;
+        this.landscape = false;
         bb = string.Empty;
     
-        this.aq = 1;
-        bd = string.Empty;
-        bg = string.Empty;
-        bh = 4;
-        bi = TextPrintPreviewDialogPageNumberPrintStyle.None;
-        bj = string.Empty;
-        bk = 30.0f;
-        bl = string.Empty;
-        bm = 30.0f;
-        bn = 30.0f;
-        bo = string.Empty;
-        bp = 30.0f;
-        bq = 30.0f;
-        br = TextPrintPreviewDialogToolButtonStyle.Icon;
+        this.currentPage = 1;
+        plainText = string.Empty;
+        rtfText = string.Empty;
+        tabLength = 4;
+        pageNumberPrintStyle = TextPrintPreviewDialogPageNumberPrintStyle.None;
+        pageNumberFormat = string.Empty;
+        pageNumberPrintMargin = 30.0f;
+        headerText = string.Empty;
+        headerTopMargin = 30.0f;
+        headerLeftMargin = 30.0f;
+        footerText = string.Empty;
+        footerBottomMargin = 30.0f;
+        footerLeftMargin = 30.0f;
+        toolButtonStyle = TextPrintPreviewDialogToolButtonStyle.Icon;
         //newです。
-        au = new NativeRichTextBox();
-        av = new RichTextBox();
+        nativeRichTextBox = new NativeRichTextBox();
+        richTextBox = new RichTextBox();
         // 各コントロールへコールバック処理を割当てます
-        this.cm.Click += new System.EventHandler(this.dx);
-        this.cr.Click += new System.EventHandler(this.dw);
-        this.ce.Click += new System.EventHandler(this.dt);
-        this.cd.Click += new System.EventHandler(this.dv);
-        this.cp.Validated += new System.EventHandler(this.du);
-        this.ch.Click += new System.EventHandler(this.dp);
-        this.ci.Click += new System.EventHandler(this.ds);
-        this.co.SelectedIndexChanged += new System.EventHandler(this.dq);
-        this.co.Validated += new System.EventHandler(this.dr);
-        this.ck.Click += new System.EventHandler(this.dn);
-        // The preview control is wired to the same handler name that the buttons use for the wheel
-        // below.
-        this.previewControl.Click += new System.EventHandler(this.dl);
-        this.Load += new System.EventHandler(this.dm);
+        this.closeButton.Click += new System.EventHandler(this.CloseClick);
+        this.pageSetupButton.Click += new System.EventHandler(this.PageSetupClick);
+        this.previousPageButton.Click += new System.EventHandler(this.PreviousPageClick);
+        this.nextPageButton.Click += new System.EventHandler(this.NextPageClick);
+        this.pageNumberTextBox.Validated += new System.EventHandler(this.PageNumberValidated);
+        this.zoomInButton.Click += new System.EventHandler(this.ZoomInClick);
+        this.zoomOutButton.Click += new System.EventHandler(this.ZoomOutClick);
+        this.zoomComboBox.SelectedIndexChanged += new System.EventHandler(this.ZoomSelectedIndexChanged);
+        this.zoomComboBox.Validated += new System.EventHandler(this.ZoomValidated);
+        this.printButton.Click += new System.EventHandler(this.PrintClick);
+        this.previewControl.Click += new System.EventHandler(this.PreviewControlClick);
+        this.Load += new System.EventHandler(this.PrintPreviewFormLoad);
 
         //初期化
         bb = "日本語";
 
         // These controls take the wheel otherwise, so each forwards it to one handler to zoom or
         // scroll the preview.
-        ck.MouseWheel += dl;
-        ch.MouseWheel += dl;
-        ci.MouseWheel += dl;
-        ce.MouseWheel += dl;
-        cp.MouseWheel += dl;
-        cd.MouseWheel += dl;
-        cr.MouseWheel += dl;
-        cm.MouseWheel += dl;
+        printButton.MouseWheel += ToolBarMouseWheel;
+        zoomInButton.MouseWheel += ToolBarMouseWheel;
+        zoomOutButton.MouseWheel += ToolBarMouseWheel;
+        previousPageButton.MouseWheel += ToolBarMouseWheel;
+        pageNumberTextBox.MouseWheel += ToolBarMouseWheel;
+        nextPageButton.MouseWheel += ToolBarMouseWheel;
+        pageSetupButton.MouseWheel += ToolBarMouseWheel;
+        closeButton.MouseWheel += ToolBarMouseWheel;
     }
 
     protected override void OnKeyDown(KeyEventArgs e)
     {
         base.OnKeyDown(e);
         // Ctrl held down switches the wheel from scrolling to zooming until the key is released.
-        this.bv = e.Control;
+        this.controlKeyDown = e.Control;
     }
     protected override void OnKeyUp(KeyEventArgs e)
     {
         base.OnKeyUp(e);
-        this.bv = false;
+        this.controlKeyDown = false;
     }
 
     /// <summary>
@@ -191,17 +189,17 @@ internal sealed partial class PrintPreviewForm : Form
     protected override void OnMouseWheel(MouseEventArgs e)
     {
         base.OnMouseWheel(e);
-        if (this.bv)
+        if (this.controlKeyDown)
         {
             // A wheel turned toward the user calls the same handler as the zoom-out button; turned
             // away, the zoom-in button's handler.
             if (e.Delta < 0)
             {
-                ds(this, e);
+                ZoomOutClick(this, e);
             }
             if (0 < e.Delta)
             {
-                dp(this, e);
+                ZoomInClick(this, e);
             }
         }
         else
@@ -210,13 +208,13 @@ internal sealed partial class PrintPreviewForm : Form
             ScrollInfo si;
             si = new ScrollInfo();
             si.Size = Marshal.SizeOf(si);
-            si.Mask = (ScrollInfoMask)bx;
+            si.Mask = (ScrollInfoMask)SB_THUMBPOSITION;
             // The scroll step grows with the zoom, so a zoom of 1.5 moves the position 150 units
             // per wheel notch.
             int difZoom = Convert.ToInt32(previewControl.Zoom * 100);
             // The current position is read first so that the step is added to it instead of
             // replacing it.
-            dl(h, ScrollBarType.SB_VERT, ref si);
+            GetScrollInfo(h, ScrollBarType.SB_VERT, ref si);
             if (e.Delta > 0)
             {
                 si.Position -= difZoom;
@@ -226,12 +224,12 @@ internal sealed partial class PrintPreviewForm : Form
                 si.Position += difZoom;
             }
             //取得したものを、設定する。
-            dl(h, ScrollBarType.SB_VERT, ref si, true);
+            SetScrollInfo(h, ScrollBarType.SB_VERT, ref si, true);
             //描画を「WM_VSCROLL」メッセージを送信して書き換える。
-            IntPtr wParam = (IntPtr)((si.Position << 16) + (int)bx);
+            IntPtr wParam = (IntPtr)((si.Position << 16) + (int)SB_THUMBPOSITION);
             // The scroll bar position alone does not move the preview, so the control is sent the
             // scroll message to redraw at the new position.
-            dl(h, bw, wParam, IntPtr.Zero);
+            PostMessage(h, WM_VSCROLL, wParam, IntPtr.Zero);
         }
     }
 
@@ -241,9 +239,9 @@ internal sealed partial class PrintPreviewForm : Form
     /// <param name="disposing">マネージ リソースが破棄される場合 true、破棄されない場合は false です。</param>
     protected override void Dispose(bool disposing)
     {
-        if (disposing && (bz != null))
+        if (disposing && (components != null))
         {
-            bz.Dispose();
+            components.Dispose();
         }
         base.Dispose(disposing);
     }

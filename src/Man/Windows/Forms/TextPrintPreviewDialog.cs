@@ -445,22 +445,22 @@ namespace Man.Windows.Forms
             PrintPreviewForm form = new PrintPreviewForm();
 
             // 共通プロパティのセット
-            form.dl(this.m_TextStyle);
+            form.SetTextStyle(this.m_TextStyle);
             // Rich text is passed as RTF with the font; plain text is passed as text with the font
             // and tab width.
             if (this.m_TextStyle == TextPrintPreviewDialogTextStyle.Rtf)
             {
                 // リッチテキスト形式の場合
 
-                form.dn(this.m_Rtf);
-                form.dl(this.m_Font);
+                form.SetRtf(this.m_Rtf);
+                form.SetFont(this.m_Font);
             }
             else
             {
                 // プレーンテキスト形式の場合
 
-                form.dl(this.m_Font);
-                form.dn(this.m_TabLength);
+                form.SetFont(this.m_Font);
+                form.SetTabLength(this.m_TabLength);
 
                 // When there is no plain text but RTF is set, the RTF is converted to plain text
                 // so the preview is not blank.
@@ -471,33 +471,33 @@ namespace Man.Windows.Forms
                     RichTextBox rtb = new RichTextBox() { Rtf = this.m_Rtf };
                     String s = rtb.Text;
                     rtb.Dispose();
-                    form.dm(s);
+                    form.SetPlainText(s);
                 }
                 else
                 {
-                    form.dm(this.m_Text);
+                    form.SetPlainText(this.m_Text);
                 }
             }
-            form.dl(this.m_PaperKind);
-            form.dl(this.m_Landscape);
-            form.dl(this.m_Margins);
+            form.SetPaperKind(this.m_PaperKind);
+            form.SetLandscape(this.m_Landscape);
+            form.SetMargins(this.m_Margins);
 
             // Size is set on the form directly, while the print settings go through the form's own
             // setters.
             form.Size = this.m_Size;
-            form.dl(this.m_PageNumberPrintStyle);
-            form.dp(this.m_PageNumberFormat);
-            form.dl(this.m_PageNumberPrintMargin);
-            form.dq(this.m_HeaderText);
-            form.dm(this.m_HeaderTopMargin);
-            form.dn(this.m_HeaderLeftMargin);
-            form.dr(this.m_FooterText);
-            form.dp(this.m_FooterBottomMargin);
-            form.dq(this.m_FooterLeftMargin);
+            form.SetPageNumberPrintStyle(this.m_PageNumberPrintStyle);
+            form.SetPageNumberFormat(this.m_PageNumberFormat);
+            form.SetPageNumberPrintMargin(this.m_PageNumberPrintMargin);
+            form.SetHeaderText(this.m_HeaderText);
+            form.SetHeaderTopMargin(this.m_HeaderTopMargin);
+            form.SetHeaderLeftMargin(this.m_HeaderLeftMargin);
+            form.SetFooterText(this.m_FooterText);
+            form.SetFooterBottomMargin(this.m_FooterBottomMargin);
+            form.SetFooterLeftMargin(this.m_FooterLeftMargin);
             // Only the preview dialog gets the button style, because direct printing shows no
             // toolbar.
-            form.dl(this.m_ToolButtonStyle);
-            form.dl(this.m_DocumentName);
+            form.SetToolButtonStyle(this.m_ToolButtonStyle);
+            form.SetDocumentName(this.m_DocumentName);
 
             // The dialog is centred on the screen even when an owner window is given.
             form.StartPosition = FormStartPosition.CenterScreen;
@@ -524,52 +524,52 @@ namespace Man.Windows.Forms
             // 共通プロパティのセット
 
             // テキスト形式によって印刷する文章の設定を変更する
-            form.dl(this.m_TextStyle);
+            form.SetTextStyle(this.m_TextStyle);
             if (this.m_TextStyle == TextPrintPreviewDialogTextStyle.Rtf)
             {
                 // リッチテキスト形式の場合
 
-                form.dn(this.m_Rtf);
-                form.dl(this.m_Font);
+                form.SetRtf(this.m_Rtf);
+                form.SetFont(this.m_Font);
             }
             else
             {
                 // プレーンテキスト形式の場合
 
-                form.dl(this.m_Font);
-                form.dn(this.m_TabLength);
+                form.SetFont(this.m_Font);
+                form.SetTabLength(this.m_TabLength);
                 // As in ShowDialog, RTF is converted to plain text when there is no plain text.
                 if (this.m_Text.Length == 0 && 0 < this.m_Rtf.Length)
                 {
                     RichTextBox rtb = new RichTextBox() { Rtf = this.m_Rtf };
-                    form.dm(rtb.Text);
+                    form.SetPlainText(rtb.Text);
                     rtb.Dispose();
                 }
                 else
                 {
-                    form.dm(this.m_Text);
+                    form.SetPlainText(this.m_Text);
                 }
             }
 
 
-            form.dl(this.m_PaperKind);
-            form.dl(this.m_Landscape);
-            form.dl(this.m_Margins);
+            form.SetPaperKind(this.m_PaperKind);
+            form.SetLandscape(this.m_Landscape);
+            form.SetMargins(this.m_Margins);
 
             form.Size = this.m_Size;
-            form.dl(this.m_PageNumberPrintStyle);
-            form.dp(this.m_PageNumberFormat);
-            form.dl(this.m_PageNumberPrintMargin);
-            form.dq(this.m_HeaderText);
-            form.dm(this.m_HeaderTopMargin);
-            form.dn(this.m_HeaderLeftMargin);
-            form.dr(this.m_FooterText);
-            form.dp(this.m_FooterBottomMargin);
-            form.dq(this.m_FooterLeftMargin);
-            form.dl(this.m_DocumentName);
+            form.SetPageNumberPrintStyle(this.m_PageNumberPrintStyle);
+            form.SetPageNumberFormat(this.m_PageNumberFormat);
+            form.SetPageNumberPrintMargin(this.m_PageNumberPrintMargin);
+            form.SetHeaderText(this.m_HeaderText);
+            form.SetHeaderTopMargin(this.m_HeaderTopMargin);
+            form.SetHeaderLeftMargin(this.m_HeaderLeftMargin);
+            form.SetFooterText(this.m_FooterText);
+            form.SetFooterBottomMargin(this.m_FooterBottomMargin);
+            form.SetFooterLeftMargin(this.m_FooterLeftMargin);
+            form.SetDocumentName(this.m_DocumentName);
 
             // 印刷プレビュー＆印刷ダイアログを表示します
-            form.he();
+            form.Print();
             form.Dispose();
         }
 
