@@ -13,9 +13,9 @@ internal sealed partial class NativeRichTextBox
     /// <summary>
     /// デザイナ サポートに必要なメソッドです。
     /// </summary>
-    private void ah()
+    private void InitializeComponent()
     {
-        this.ag = new System.ComponentModel.Container();
+        this.components = new System.ComponentModel.Container();
     }
 
     /// <summary>

@@ -31,12 +31,12 @@ internal sealed partial class NativeRichTextBox : System.Windows.Forms.RichTextB
     ///<summary>
     /// 必要なデザイナ変数。
     ///</summary>
-    private System.ComponentModel.IContainer ag;
+    private System.ComponentModel.IContainer components;
 
     /* Constructor */
     internal NativeRichTextBox()
     {
-        ah();
+        InitializeComponent();
 
         // URL detection is off so that link text in the printed content is not styled as a link.
         this.DetectUrls = false;
@@ -48,10 +48,10 @@ internal sealed partial class NativeRichTextBox : System.Windows.Forms.RichTextB
     /// </summary>
     [DllImport("User32.dll", EntryPoint = "SendMessage", CharSet = CharSet.Auto)]
     internal static extern IntPtr SendMessage(
-        IntPtr p0,
-        int p1,
-        IntPtr p2,
-        IntPtr p3);
+        IntPtr hWnd,
+        int msg,
+        IntPtr wParam,
+        IntPtr lParam);
 
     /// <summary>
     /// 使用されているリソースに後処理を実行します。
@@ -59,9 +59,9 @@ internal sealed partial class NativeRichTextBox : System.Windows.Forms.RichTextB
     /// <param name="disposing">マネージ リソースが破棄される場合 true、破棄されない場合は false です。</param>
     protected override void Dispose(bool disposing)
     {
-        if (disposing && (ag != null))
+        if (disposing && (components != null))
         {
-            ag.Dispose();
+            components.Dispose();
         }
         base.Dispose(disposing);
     }

@@ -5,17 +5,17 @@ internal sealed partial class PageNumberTextBox
     /// <summary>
     /// デザイナ サポートに必要なメソッドです。
     /// </summary>
-    private void gl()
+    private void InitializeComponent()
     {
-        this.ad = new System.ComponentModel.Container();
+        this.components = new System.ComponentModel.Container();
     }
 
     /// <summary>
     /// 現在のページ番号を表示します。
     /// </summary>
-    private void gk()
+    private void ShowCurrentPage()
     {
-        this.Text = this.ab.ToString();
+        this.Text = this.currentPage.ToString();
     }
 
     /// <summary>
@@ -25,9 +25,9 @@ internal sealed partial class PageNumberTextBox
     /// <param name="pageCount">総ページ数。</param>
     internal void SetPage(Int32 page, Int32 pageCount)
     {
-        this.ab = page;
-        this.ac = pageCount;
-        gk();
+        this.currentPage = page;
+        this.pageCount = pageCount;
+        ShowCurrentPage();
     }
 
     /// <summary>
@@ -39,11 +39,11 @@ internal sealed partial class PageNumberTextBox
     internal Int32 AcceptPage(String text)
     {
         Int32 page;
-        if (Int32.TryParse(text, out page) && 1 <= page && page <= this.ac)
+        if (Int32.TryParse(text, out page) && 1 <= page && page <= this.pageCount)
         {
-            this.ab = page;
+            this.currentPage = page;
         }
-        gk();
-        return this.ab;
+        ShowCurrentPage();
+        return this.currentPage;
     }
 }

@@ -3,25 +3,25 @@ using System.Windows.Forms;
 
 internal sealed partial class PageNumberTextBox : TextBox
 {
-    private Int32 ab;
-    private Int32 ac;
+    private Int32 currentPage;
+    private Int32 pageCount;
 
     ///<summary>
     /// 必要なデザイナ変数。
     ///</summary>
-    private System.ComponentModel.IContainer ad;
+    private System.ComponentModel.IContainer components;
 
     public PageNumberTextBox()
     {
-        gl();
+        InitializeComponent();
         this.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;//テキストボックス内のテキストを中央に配置します。
         this.ImeMode = System.Windows.Forms.ImeMode.Disable;//IMEを無効にします。
 
         // The page box starts at page 1; the other counter starts at zero until pages are known.
-        this.ab = 1;
-        this.ac = 0;
+        this.currentPage = 1;
+        this.pageCount = 0;
 
-        gk();
+        ShowCurrentPage();
     }
 
     protected override void OnPaint(PaintEventArgs e)
@@ -35,9 +35,9 @@ internal sealed partial class PageNumberTextBox : TextBox
     /// <param name="disposing">マネージ リソースが破棄される場合 true、破棄されない場合は false です。</param>
     protected override void Dispose(bool disposing)
     {
-        if (disposing && (ad != null))
+        if (disposing && (components != null))
         {
-            ad.Dispose();
+            components.Dispose();
         }
         base.Dispose(disposing);
     }

@@ -5,9 +5,9 @@ internal sealed partial class ZoomComboBox
     /// <summary>
     /// デザイナ サポートに必要なメソッドです。倍率の一覧を DefaultItemText から作ります。
     /// </summary>
-    private void gj()
+    private void InitializeComponent()
     {
-        this.x = new System.ComponentModel.Container();
+        this.components = new System.ComponentModel.Container();
         this.Items.AddRange(DefaultItemText.Split('\t'));
     }
 }

@@ -6,7 +6,7 @@ internal sealed partial class ZoomComboBox : ComboBox
     ///<summary>
     /// 必要なデザイナ変数。
     ///</summary>
-    private System.ComponentModel.IContainer x;
+    private System.ComponentModel.IContainer components;
 
     /// <summary>
     /// The list holds zoom percentages separated by tab characters.
@@ -16,7 +16,7 @@ internal sealed partial class ZoomComboBox : ComboBox
 
     public ZoomComboBox()
     {
-        gj();
+        InitializeComponent();
         this.ImeMode = System.Windows.Forms.ImeMode.Disable;//IMEを無効にします。
         // Five characters is enough for any listed zoom percentage, such as "300".
         this.MaxLength = 5;
@@ -29,9 +29,9 @@ internal sealed partial class ZoomComboBox : ComboBox
     /// <param name="disposing">マネージ リソースが破棄される場合 true、破棄されない場合は false です。</param>
     protected override void Dispose(bool disposing)
     {
-        if (disposing && (x != null))
+        if (disposing && (components != null))
         {
-            x.Dispose();
+            components.Dispose();
         }
         base.Dispose(disposing);
     }
