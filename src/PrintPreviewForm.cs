@@ -96,12 +96,11 @@ internal sealed partial class PrintPreviewForm : Form
         Int32[] lParam);
 
     /// <summary>
-    /// These are the vertical-scroll message code and the request that carries a thumb position.
+    /// The message that scrolls a window vertically.
     /// </summary>
     private static readonly uint WM_VSCROLL = 0x115;
     /// <summary>
-    /// This one value serves both as the info mask passed to the scroll calls and as the low word
-    /// of the scroll message.
+    /// The low word of the scroll message that asks to scroll to the thumb position.
     /// </summary>
     private static readonly uint SB_THUMBPOSITION = 4;
   
@@ -208,7 +207,7 @@ internal sealed partial class PrintPreviewForm : Form
             ScrollInfo si;
             si = new ScrollInfo();
             si.Size = Marshal.SizeOf(si);
-            si.Mask = (ScrollInfoMask)SB_THUMBPOSITION;
+            si.Mask = ScrollInfoMask.SIF_POS;
             // The scroll step grows with the zoom, so a zoom of 1.5 moves the position 150 units
             // per wheel notch.
             int difZoom = Convert.ToInt32(previewControl.Zoom * 100);

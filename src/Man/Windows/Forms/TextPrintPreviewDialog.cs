@@ -469,9 +469,8 @@ namespace Man.Windows.Forms
                 {
                     // This control is only used to extract the text and is disposed right after.
                     RichTextBox rtb = new RichTextBox() { Rtf = this.m_Rtf };
-                    String s = rtb.Text;
+                    form.SetPlainText(rtb.Text);
                     rtb.Dispose();
-                    form.SetPlainText(s);
                 }
                 else
                 {
