@@ -351,7 +351,7 @@ internal sealed partial class PrintPreviewForm
         Single x = column == 0 ? page.Left + this.pageNumberPrintMargin
             : column == 1 ? page.Left + (page.Width - size.Width) / 2
             : page.Right - this.pageNumberPrintMargin - size.Width;
-        Single y = (Int32)this.pageNumberPrintStyle <= 3 ? page.Top + this.pageNumberPrintMargin : page.Bottom - this.pageNumberPrintMargin - size.Height;
+        Single y = this.pageNumberPrintStyle <= TextPrintPreviewDialogPageNumberPrintStyle.TopRight ? page.Top + this.pageNumberPrintMargin : page.Bottom - this.pageNumberPrintMargin - size.Height;
         g.DrawString(number, this.printFont, Brushes.Black, x, y);
     }
 
